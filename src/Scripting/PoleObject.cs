@@ -3,6 +3,15 @@ using UnityEngine;
 using DG.Tweening;
 using Rto;
 
+public enum POLE_STATE
+{
+    GAPFIXED,
+    GAPMOVING,
+    GAPCLOSING,
+    GAPCHANGEPOS,
+    GAPCHOMPING,
+    GAPFIXEDANIM,
+}
 
 
 public class PoleObject : MonoBehaviour
@@ -154,6 +163,7 @@ public class PoleObject : MonoBehaviour
 
     private void SpawnCoin()
     {
+        m_objectSubCoin.SetActive(true);
     }
 
     public void FlyCoin()

@@ -6,6 +6,19 @@ using System;
 
 using Random = UnityEngine.Random;
 
+public enum BallMaterial
+{
+    BOUNCY,
+    SQUISHY,
+    HEAVY,
+}
+
+public enum Rarity
+{
+    COMMON,
+    RARE,
+}
+
 [Serializable]
 public class BallType
 {
