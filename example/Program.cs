@@ -60,6 +60,7 @@ l_ball.GetComponent<Rigidbody2D>().velocity = new Vector3(0, 260, 0);
 Scene.Hit(l_ball.gameObject, "Ring");
 Console.WriteLine("8. Ring hit: slow motion " + l_ball.m_isInSlowMo + ", velocity " + (Vector3)l_ball.GetComponent<Rigidbody2D>().velocity
     + ", ball particle at " + GameObject.Find("BallParticle").transform.position);
+// The scripts never lower the time scale themselves; the start does, to show the ball restoring it.
 Time.timeScale = 0.3f;
 Scene.Frames(20);
 Console.WriteLine("7. After 20 frames: shadow x " + l_ball.m_fakeShadow.transform.position.x + ", slow motion " + l_ball.m_isInSlowMo + ", time scale " + Time.timeScale);
