@@ -1,6 +1,6 @@
 // The start: does Unity's part for the scripts. It builds the scene's objects as a scene file
 // would, sends Awake and Start, calls the scripts' public methods as the rest of the game would,
-// steps frames, delivers collisions and prints what each job changed.
+// steps frames, delivers collisions and prints what each script changed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,18 +10,18 @@ Scene.Build();
 PoleObject l_pole = Scene.Pole;
 
 l_pole.Spawn(0, 25);
-Console.WriteLine("1. Spawn: multiplier '" + l_pole.m_textMultiplier.text + "', sub coin shown " + l_pole.m_objectSubCoin.activeSelf
+Console.WriteLine("Spawn: multiplier '" + l_pole.m_textMultiplier.text + "', sub coin shown " + l_pole.m_objectSubCoin.activeSelf
     + ", coin shown " + l_pole.m_objectCoin.activeSelf + ", checker at " + l_pole.m_objectActivationChecker.transform.localPosition
     + ", sub pipes shown " + l_pole.m_topPipeObject2.activeSelf);
 
 l_pole.Tuning_SetGapDistance(0.2f);
 l_pole.SetPipeColor(4);
-Console.WriteLine("2. Gap 0.2: top pipe at " + l_pole.m_topPipeObject.transform.localPosition + ", bottom at " + l_pole.m_bottomPipeObject.transform.localPosition
+Console.WriteLine("Gap 0.2: top pipe at " + l_pole.m_topPipeObject.transform.localPosition + ", bottom at " + l_pole.m_bottomPipeObject.transform.localPosition
     + "; colour 4: material " + l_pole.m_listColorMaterials.IndexOf(l_pole.m_topPipeObject.GetComponent<Renderer>().material));
 
 l_pole.Behavior_GapMoving();
 l_pole.Activate();
-Console.WriteLine("3. Gap moving: pole jumps to " + l_pole.transform.position);
+Console.WriteLine("Gap moving: pole jumps to " + l_pole.transform.position);
 Console.WriteLine("   after 2 s: " + Scene.FramesThen(120, () => l_pole.transform.position) + "; after 2 s more: " + Scene.FramesThen(120, () => l_pole.transform.position));
 l_pole.CancelAnims();
 l_pole.Behavior_GapFixedAnim();
@@ -33,7 +33,7 @@ Console.WriteLine("   gap closing: top pipe opens to " + l_pole.m_topPipeObject.
 
 l_pole.Score();
 GameObject l_particle = Scene.Game.m_particleScore1;
-Console.WriteLine("4. Score: hit " + l_pole.isHit + ", particles at " + l_particle.transform.position + ", " + l_particle.GetComponent<ParticleSystem>().particleCount
+Console.WriteLine("Score: hit " + l_pole.isHit + ", particles at " + l_particle.transform.position + ", " + l_particle.GetComponent<ParticleSystem>().particleCount
     + " emitted at speed " + l_particle.GetComponent<ParticleSystem>().startSpeed + ", marker colour after 0.2 s " + Scene.FramesThen(12, () => l_pole.m_objectScore1.GetComponent<Renderer>().material.color)
     + ", top pipe closes to " + Scene.FramesThen(60, () => l_pole.m_topPipeObject.transform.localPosition));
 l_pole.EmitSuccess();
@@ -44,32 +44,32 @@ Console.WriteLine("   success: " + l_particle.GetComponent<ParticleSystem>().par
 
 Scene.Game.m_score = 12;
 Scene.Hit(Scene.Projectile.gameObject, "Die");
-Console.WriteLine("5. Projectile hits Die: state " + Scene.Game.m_eState + ", best score " + Scene.Game.GetBestScore()
+Console.WriteLine("Projectile hits Die: state " + Scene.Game.m_eState + ", best score " + Scene.Game.GetBestScore()
     + ", collider on " + Scene.Projectile.GetComponent<BoxCollider2D>().enabled + ", kinematic " + Scene.Projectile.GetComponent<Rigidbody2D>().isKinematic);
 
 SBBall l_ball = Scene.Ball;
 Scene.Game.m_currentSelectedBird = 1;
 l_ball.EnableBall(1);
 l_ball.ResetBall();
-Console.WriteLine("6. Ball 1 (" + l_ball.m_listOfBallTypes[1].Material + "): shown " + l_ball.m_listOfBallTypes[1].Obj.activeSelf + ", ball 0 shown " + l_ball.m_listOfBallTypes[0].Obj.activeSelf
+Console.WriteLine("Ball 1 (" + l_ball.m_listOfBallTypes[1].Material + "): shown " + l_ball.m_listOfBallTypes[1].Obj.activeSelf + ", ball 0 shown " + l_ball.m_listOfBallTypes[0].Obj.activeSelf
     + ", shadow " + l_ball.m_fakeShadow.name + ", scale " + l_ball.transform.localScale + ", alive " + l_ball.m_IsStillAlive);
 
 l_ball.transform.position = new Vector3(3, 40, 0);
 Scene.Game.m_isLevelBased = true;
 l_ball.GetComponent<Rigidbody2D>().velocity = new Vector3(0, 260, 0);
 Scene.Hit(l_ball.gameObject, "Ring");
-Console.WriteLine("8. Ring hit: slow motion " + l_ball.m_isInSlowMo + ", velocity " + (Vector3)l_ball.GetComponent<Rigidbody2D>().velocity
+Console.WriteLine("Ring hit: slow motion " + l_ball.m_isInSlowMo + ", velocity " + (Vector3)l_ball.GetComponent<Rigidbody2D>().velocity
     + ", ball particle at " + GameObject.Find("BallParticle").transform.position);
 // The scripts never lower the time scale themselves; the start does, to show the ball restoring it.
 Time.timeScale = 0.3f;
 Scene.Frames(20);
-Console.WriteLine("7. After 20 frames: shadow x " + l_ball.m_fakeShadow.transform.position.x + ", slow motion " + l_ball.m_isInSlowMo + ", time scale " + Time.timeScale);
+Console.WriteLine("After 20 frames: shadow x " + l_ball.m_fakeShadow.transform.position.x + ", slow motion " + l_ball.m_isInSlowMo + ", time scale " + Time.timeScale);
 Scene.Game.m_mode = 1;
 Scene.Hit(l_ball.gameObject, "Die");
-Console.WriteLine("8. Die hit in mode 1: velocity " + (Vector3)l_ball.GetComponent<Rigidbody2D>().velocity + ", score incrementor " + FDShootOut.instance.m_scoreIncrementor);
+Console.WriteLine("Die hit in mode 1: velocity " + (Vector3)l_ball.GetComponent<Rigidbody2D>().velocity + ", score incrementor " + FDShootOut.instance.m_scoreIncrementor);
 
 Scene.Board.Initialize(7, 10, 3, 50);
-Console.WriteLine("9. Scoreboard: " + Scene.Board.m_textTotalShots.text.Replace("\n", " ") + ", score " + Scene.Board.m_textPlayerGrade.text
+Console.WriteLine("Scoreboard: " + Scene.Board.m_textTotalShots.text.Replace("\n", " ") + ", score " + Scene.Board.m_textPlayerGrade.text
     + ", best " + Scene.Board.m_textHighScore.text + ", grade " + Scene.Board.GetPlayerGrade(7, 10));
 
 /// The scene, as a scene file would lay it out, and the frame loop.
