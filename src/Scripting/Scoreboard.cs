@@ -24,7 +24,7 @@ public class Scoreboard : MonoBehaviour
 
     public string GetPlayerGrade(int p_shotsMade, int p_shotsScored)
     {
-        float _value = ((float)(p_shotsMade) / (float)(p_shotsScored)) * 100.0f;
+        float _value = (float)p_shotsMade / p_shotsScored * 100.0f;
         Debug.Log(string.Empty);
 
         string _Grade = "A";
