@@ -78,15 +78,6 @@ public class PoleObject : MonoBehaviour
         m_tuningDifficulty = tuningDifficulty;
         m_currentIndex = currentIndex;
 
-        int multiplier = Mathf.FloorToInt((currentIndex + 1) / 10.0f) + 1;
-
-        if (multiplier >= 5)
-        {
-            multiplier = 5;
-        }
-
-        multiplier = multiplier - 1;
-
         m_textMultiplier.text = string.Empty;
 
         //
@@ -187,8 +178,6 @@ public class PoleObject : MonoBehaviour
         m_gapDistanceTuning = Random.Range(m_difficultyChange.x, m_difficultyChange.y);
 
         int _score = GameScene.instance.GetBestScore();
-
-        int _multiplier = Mathf.FloorToInt(_score / 10.0f);
 
         if (m_currentIndex > (50) - _score)
         {
