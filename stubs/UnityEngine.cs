@@ -87,14 +87,6 @@ namespace UnityEngine
         }
     }
 
-    public static class Mathf
-    {
-        public static int FloorToInt(float p_value)
-        {
-            return (int)Math.Floor(p_value);
-        }
-    }
-
     public static class Random
     {
         private static readonly System.Random s_random = new System.Random();
